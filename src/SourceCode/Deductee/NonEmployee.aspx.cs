@@ -11,7 +11,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using AjaxControlToolkit;
 using Jalsano.Framework;
 using Jalsano.Framework.Utils;
 using Jalsano;
