@@ -7,6 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Web;
+using System.Web.Configuration;
 using System.Web.Hosting;
 using Jalsano;
 using Jalsano.TDS.BusinessLayer;
@@ -59,17 +60,23 @@ namespace Jalsano.TDS.Tests
             }
         }
 
+        /// <summary>
+        /// Sets an app setting as the site's pages read it (Mono keeps app settings a path).
+        /// </summary>
         public void SetAppSetting(string key, string value)
         {
-            NameValueCollection settings = ConfigurationManager.AppSettings;
             if (!Settings.ContainsKey(key))
             {
-                Settings.Add(key, settings[key]);
+                Settings.Add(key, ConfigurationManager.AppSettings[key]);
             }
             PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            readOnly.SetValue(settings, false);
-            settings[key] = value;
-            readOnly.SetValue(settings, true);
+            foreach (string path in new[] { "/", "/Deductee/NonEmployee.aspx" })
+            {
+                NameValueCollection settings = (NameValueCollection)WebConfigurationManager.GetSection("appSettings", path);
+                readOnly.SetValue(settings, false);
+                settings[key] = value;
+                readOnly.SetValue(settings, true);
+            }
         }
 
         public int Execute(string sql)
