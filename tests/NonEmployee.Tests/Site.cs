@@ -145,7 +145,7 @@ namespace Jalsano.TDS.Tests
 
         public bool IsDisabled(string name)
         {
-            return Regex.IsMatch(Html, "<[^>]*name=\"" + Regex.Escape(Name(name)) + "\"[^>]*disabled=");
+            return Regex.IsMatch(Html, "<[^>]*name=\"" + Regex.Escape(Name(name)) + "\"[^>]*(disabled=|aspNetDisabled)");
         }
 
         /// <summary>
