@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -16,6 +17,7 @@ namespace Jalsano.TDS.Tests
     public sealed class SiteFixture : IDisposable
     {
         private readonly string _copy;
+        private readonly Process _panService;
 
         public SiteFixture()
         {
@@ -29,14 +31,23 @@ namespace Jalsano.TDS.Tests
             _copy = Path.Combine(site, "Bin", Path.GetFileName(typeof(Host).Assembly.Location));
             File.Copy(typeof(Host).Assembly.Location, _copy, true);
             Host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", site);
+            // A first request compiles the page and makes the app settings that Host.SetAppSetting changes.
+            Host.Process("Deductee/NonEmployee.aspx", string.Empty, null, null);
+            _panService = Process.Start("mono", Path.Combine(root, "stubs", "bin", "NsdlPanService.exe") + " " + PanServicePort);
         }
 
         public Host Host { get; private set; }
 
         public string Schema { get; private set; }
 
+        /// <summary>
+        /// The port of the NSDL stand-in that the tests start, beside the one the README's start runs.
+        /// </summary>
+        public const int PanServicePort = 8092;
+
         public void Dispose()
         {
+            _panService.Kill();
             File.Delete(_copy);
         }
     }
