@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Jalsano.WebLicense;
 using Xunit;
 
@@ -82,6 +83,21 @@ namespace Jalsano.TDS.Tests
             Page.Set("txtSearchName", "Nobody").Click("btnSearch");
             Assert.Contains("Showing 0-0 of 0 [Page 0 of 0]", Page.Html);
             Assert.True(Page.IsDisabled("btnLast"));
+        }
+
+        [Fact]
+        public void ReferenceColumnAndDeleteLinkFollowLicenceAndCorrections()
+        {
+            Host.Execute("UPDATE deductee SET IsUsedInCorrection = 1 WHERE SerialNumber = 1");
+            Page.Click("btnShowAll");
+            Assert.DoesNotContain("colReference", Page.Html);
+            Assert.Matches("hlnkDelete[^\"]*\" class=\"aspNetDisabled\">Delete</a>", Regex.Match(Page.Html, "<tr>[^<]*<td>1</td>.*?</tr>", RegexOptions.Singleline).Value);
+            Assert.Contains("OnDelete(&#39;Are you sure you want to delete Name - Deductee 02 ?&#39;)", Page.Html);
+
+            Host.Grant(Access.Reference);
+            Page.Get();
+            Page.Click("btnShowAll");
+            Assert.Matches("colReference[^\"]*\">R1</td>", Page.Html);
         }
     }
 }
