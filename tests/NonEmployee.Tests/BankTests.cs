@@ -46,7 +46,7 @@ namespace Jalsano.TDS.Tests
             Assert.Contains("GSTIN Updated for the selected record.", Page.Alerts);
             Assert.Equal("33AAAPZ1234K1Z1|", Host.Scalar("SELECT CONCAT_WS('|', GSTIN, IFNULL(Address1, '')) FROM deductee"));
 
-            Assert.Contains("Masters -> Deductee (Non Employee-Branch)<", Host.Process("Deductee/NonEmployee.aspx", "ID=" + HttpUtility.UrlEncode(Host.Encrypt("2")), null, null).Body);
+            Assert.Contains("Masters -> Deductee (Non Employee-Branch)<", new Browser(Host).Get("ID=" + HttpUtility.UrlEncode(Host.Encrypt("2"))).Body);
         }
 
         [Fact]

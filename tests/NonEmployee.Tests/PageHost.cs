@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
@@ -37,11 +36,16 @@ namespace Jalsano.TDS.Tests
             return request.Answer;
         }
 
+        private static Dictionary<Access, bool> AccessControls
+        {
+            get { return ApplicationHelper.Current.License.Features[ConfigurationManager.AppSettings["FinancialYear"]].AccessControls; }
+        }
+
         public void Grant(params Access[] accesses)
         {
             foreach (Access access in accesses)
             {
-                ApplicationHelper.Current.License.Features[ConfigurationManager.AppSettings["FinancialYear"]].AccessControls[access] = true;
+                AccessControls[access] = true;
             }
         }
 
@@ -52,7 +56,7 @@ namespace Jalsano.TDS.Tests
         {
             foreach (Access access in Enum.GetValues(typeof(Access)))
             {
-                ApplicationHelper.Current.License.Features[ConfigurationManager.AppSettings["FinancialYear"]].AccessControls[access] = false;
+                AccessControls[access] = false;
             }
             foreach (KeyValuePair<string, string> setting in new List<KeyValuePair<string, string>>(Settings))
             {
@@ -61,7 +65,7 @@ namespace Jalsano.TDS.Tests
         }
 
         /// <summary>
-        /// Sets an app setting as the site's pages read it (Mono keeps app settings a path).
+        /// Sets an app setting as the site's pages read it (Mono keeps the app settings of each path apart).
         /// </summary>
         public void SetAppSetting(string key, string value)
         {

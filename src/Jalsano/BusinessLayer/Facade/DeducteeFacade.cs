@@ -56,22 +56,19 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// </summary>
         public NonEmployee SaveNonEmployeeDetail(NonEmployee nonEmployee, bool allBranches, bool saveBankDetails, bool saveContactDetails, bool isOBC, bool isCB)
         {
-            const string others = " FROM deductee WHERE DeducteeID <> @p0 AND (BranchID = @p1 OR @p2)";
-            object[] scope = { nonEmployee.DeducteeID, nonEmployee.BranchID, allBranches };
             if (!string.IsNullOrEmpty(nonEmployee.ReferenceNumber)
-                && Convert.ToInt32(DataAccess.Scalar("SELECT COUNT(*)" + others + " AND ReferenceNumber = @p3", scope.Concat(new object[] { nonEmployee.ReferenceNumber }).ToArray())) > 0)
+                && OtherDeductees(nonEmployee.DeducteeID, nonEmployee.BranchID, allBranches, "ReferenceNumber = @p3", nonEmployee.ReferenceNumber).Count > 0)
             {
                 return new NonEmployee { DeducteeID = -1 };
             }
-            if (Convert.ToInt32(DataAccess.Scalar("SELECT COUNT(*)" + others + " AND DeducteeName = @p3 AND PAN = @p4 AND PANReference = @p5",
-                scope.Concat(new object[] { nonEmployee.DeducteeName, nonEmployee.PAN, nonEmployee.PANReference ?? string.Empty }).ToArray())) > 0)
+            if (OtherDeductees(nonEmployee.DeducteeID, nonEmployee.BranchID, allBranches, "DeducteeName = @p3 AND PAN = @p4 AND PANReference = @p5",
+                nonEmployee.DeducteeName, nonEmployee.PAN, nonEmployee.PANReference ?? string.Empty).Count > 0)
             {
                 return new NonEmployee { DeducteeID = -2 };
             }
             if (saveBankDetails && !isOBC && !isCB)
             {
-                NonEmployee holder = DataAccess.Map<NonEmployee>(DataAccess.Query("SELECT SerialNumber AS NonEmployeeID, DeducteeName" + others +
-                    " AND PAN = @p3 AND PAN NOT IN " + PanNotGiven, scope.Concat(new object[] { nonEmployee.PAN }).ToArray())).FirstOrDefault();
+                NonEmployee holder = OtherDeductees(nonEmployee.DeducteeID, nonEmployee.BranchID, allBranches, "PAN = @p3 AND PAN NOT IN " + PanNotGiven, nonEmployee.PAN).FirstOrDefault();
                 if (holder != null)
                 {
                     holder.DeducteeID = -3;
@@ -152,7 +149,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// </summary>
         public int GetDeducteePANCount(int deducteeId, string pan, int branchId, bool allBranches)
         {
-            return Convert.ToInt32(DataAccess.Scalar("SELECT COUNT(*) FROM deductee WHERE DeducteeID <> @p0 AND PAN = @p1 AND (BranchID = @p2 OR @p3)", deducteeId, pan, branchId, allBranches));
+            return OtherDeductees(deducteeId, branchId, allBranches, "PAN = @p3", pan).Count;
         }
 
         /// <summary>
@@ -212,6 +209,16 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         public bool IsCertInUse(int certDetailId)
         {
             return Convert.ToInt32(DataAccess.Scalar("SELECT COUNT(*) FROM deductee_transaction WHERE CertDetailID = @p0", certDetailId)) > 0;
+        }
+
+        /// <summary>
+        /// The deductees other than this one, of the branch (or all branches), that meet the condition on @p3 and after;
+        /// each with its serial number in NonEmployeeID and its name.
+        /// </summary>
+        private static List<NonEmployee> OtherDeductees(int deducteeId, int branchId, bool allBranches, string condition, params object[] values)
+        {
+            return DataAccess.Map<NonEmployee>(DataAccess.Query("SELECT SerialNumber AS NonEmployeeID, DeducteeName FROM deductee WHERE DeducteeID <> @p0" +
+                " AND (BranchID = @p1 OR @p2) AND " + condition, new object[] { deducteeId, branchId, allBranches }.Concat(values).ToArray()));
         }
 
         private static string NextPanReference(string branches, int branchId, bool allBranches)
