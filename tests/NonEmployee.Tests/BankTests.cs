@@ -39,6 +39,7 @@ namespace Jalsano.TDS.Tests
             AddDeductee(1, "Zonal Deductee", "AAAPZ1234K", "", 1);
             Page.Get("ID=" + HttpUtility.UrlEncode(Host.Encrypt("1")));
             Assert.Contains("Masters -> Deductee (Non Employee-Zone)<", Page.Html);
+            Assert.Contains("Masters -> Deductee (Non Employee-Branch)<", new Browser(Host).Get("ID=" + HttpUtility.UrlEncode(Host.Encrypt("2"))).Body);
             Edit("Zonal Deductee");
             Assert.Contains(">View</a>", Page.Html);
             Assert.DoesNotContain("hlnkDelete", Page.Html);
@@ -46,7 +47,6 @@ namespace Jalsano.TDS.Tests
             Assert.Contains("GSTIN Updated for the selected record.", Page.Alerts);
             Assert.Equal("33AAAPZ1234K1Z1|", Host.Scalar("SELECT CONCAT_WS('|', GSTIN, IFNULL(Address1, '')) FROM deductee"));
 
-            Assert.Contains("Masters -> Deductee (Non Employee-Branch)<", new Browser(Host).Get("ID=" + HttpUtility.UrlEncode(Host.Encrypt("2"))).Body);
         }
 
         [Fact]

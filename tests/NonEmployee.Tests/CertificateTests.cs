@@ -33,12 +33,15 @@ namespace Jalsano.TDS.Tests
             AddCertificate("6", "LDC001", "100000");
             AddCertificate("11", "LDC002", "50000");
             Assert.Equal(2, Lines.Length);
-            Page.Set("lstDetails", "6^1").PostBack("lstDetails");
+            Page.Set("lstDetails", Regex.Match(Page.Html, "<option value=\"([^\"]*)\">[^<]*LDC001").Groups[1].Value).PostBack("lstDetails");
             Assert.Equal("LDC001", Page["txtCertNo"]);
             Assert.Equal("6", Page["ddlSection"]);
             Assert.Equal("01/04/2024", Page["txtValidFrom"]);
             AddCertificate("6", "LDC001", "150000");
             Assert.Equal(2, Lines.Length);
+            Host.SetAppSetting("FinancialYear", "2013-14");
+            Host.SetAppSetting("FinYear", "2013");
+            new Browser(Host).Get();
             Page.Click("btnSave");
             Assert.Contains("Record Saved successfully.", Page.Alerts);
             Assert.Equal("194C LDC001 150000 1 2024-04-01 2025-03-31,194J LDC002 50000 1 2024-04-01 2025-03-31", Host.Scalar(
@@ -61,6 +64,9 @@ namespace Jalsano.TDS.Tests
             AddCertificate("6", "LDC001", "100000");
             AddCertificate("11", "LDC001", "100000");
             Assert.Contains("Duplication of certificate number is not allowed.", Page.Alerts);
+            AddCertificate("6", "LDC001", "100000");
+            Assert.Contains("Duplication of certificate number is not allowed.", Page.Alerts);
+            Assert.Single(Lines);
 
             AddDeductee(1, "Holder", "AAAPH1234K");
             Host.Execute("INSERT INTO cert_details (DeducteeID, SectionID, CertLimit, tdsRate, CertNo, ValidFrom, ValidTo) SELECT DeducteeID, 6, 1000, 1, 'LDC009', '2024-04-01', '2025-03-31' FROM deductee");

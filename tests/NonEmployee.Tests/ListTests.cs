@@ -27,6 +27,9 @@ namespace Jalsano.TDS.Tests
             Assert.DoesNotContain("Other Branch", Page.Html);
             Assert.Contains("TAMIL NADU", Page.Html);
             Assert.Contains("NonCompanies", Page.Html);
+            Browser other = new Browser(Host);
+            other.Get();
+            other.Set("txtSearchName", "Deductee 03").Click("btnSearch");
 
             Page.Click("btnNext");
             Assert.Contains("Showing 11-12 of 12 [Page 2 of 2]", Page.Html);

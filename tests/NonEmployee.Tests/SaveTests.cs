@@ -68,6 +68,8 @@ namespace Jalsano.TDS.Tests
             Assert.Equal("Murugan", Host.Scalar("SELECT GROUP_CONCAT(DeducteeName) FROM deductee"));
             Page.Command("hlnkDelete", "Kannan");
             Assert.Contains("Record is already deleted..", Page.Alerts);
+            Page.Command("hlnkEdit", "Kannan");
+            Assert.Equal(200, Page.Last.Status);
         }
 
         [Fact]

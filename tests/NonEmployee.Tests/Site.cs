@@ -181,7 +181,7 @@ namespace Jalsano.TDS.Tests
         private Answer Send(string query, string body)
         {
             Last = _host.Process(PagePath, query, body, _cookie);
-            _cookie = Last.Cookie ?? _cookie; if (Last.Status == 500) System.IO.File.WriteAllText("/tmp/err.html", Last.Body);
+            _cookie = Last.Cookie ?? _cookie;
             if (Last.Status == 200)
             {
                 _fields = ReadForm(Last.Body);

@@ -9,7 +9,8 @@ namespace Jalsano.Framework
     {
         public static string StringFor(Enum value)
         {
-            HumanReadableAttribute attribute = (HumanReadableAttribute)Attribute.GetCustomAttribute(value.GetType().GetField(value.ToString()), typeof(HumanReadableAttribute));
+            System.Reflection.FieldInfo field = value.GetType().GetField(value.ToString());
+            HumanReadableAttribute attribute = field == null ? null : (HumanReadableAttribute)Attribute.GetCustomAttribute(field, typeof(HumanReadableAttribute));
             return attribute == null ? value.ToString() : attribute.Text;
         }
     }

@@ -19,11 +19,13 @@ using Jalsano.WebLicense;
 
 public partial class Deductee_NonEmployee : BasePage
 {
-    private static bool _EnableReference = false;
+    private bool _EnableReference { get { return ViewState["EnableReference"] as bool? ?? false; } set { ViewState["EnableReference"] = value; } }
 
-    static bool _isParent = false;
+    bool _isParent { get { return ViewState["isParent"] as bool? ?? false; } set { ViewState["isParent"] = value; } }
 
-    static bool IsIB = false, IsUCO = false, IsCB = false, IsOBC = false, IsAB = false, IsKB = false, IsUBI = false;
+    bool IsCB = false, IsOBC = false, IsAB = false, IsKB = false, IsUBI = false;
+    bool IsIB { get { return ViewState["IsIB"] as bool? ?? false; } set { ViewState["IsIB"] = value; } }
+    bool IsUCO { get { return ViewState["IsUCO"] as bool? ?? false; } set { ViewState["IsUCO"] = value; } }
     protected void Page_Load(object sender, EventArgs e)
     {
 
@@ -324,10 +326,10 @@ public partial class Deductee_NonEmployee : BasePage
                 NonEmployee nonEmployee = new NonEmployee();
 
                 nonEmployee = deducteeFacade.GetNonEmployeeDetail(Common.ConvertToInt(e.CommandArgument.ToString()));
-                this.ViewState["serialno"] = nonEmployee.SerialNumber;
-                this.ViewState["pan"] = nonEmployee.PAN;
-                this.ViewState["refno"] = nonEmployee.ReferenceNumber;
-                this.ViewState["name"] = nonEmployee.DeducteeName;
+                this.ViewState["serialno"] = nonEmployee?.SerialNumber;
+                this.ViewState["pan"] = nonEmployee?.PAN;
+                this.ViewState["refno"] = nonEmployee?.ReferenceNumber;
+                this.ViewState["name"] = nonEmployee?.DeducteeName;
 
                 hdnEditcert.Value = "1";
                 if (IsKB)
@@ -663,7 +665,7 @@ public partial class Deductee_NonEmployee : BasePage
     protected void btnAdd_Click(object sender, EventArgs e)
     {
         int certDetailID = Common.ConvertToInt(hdnCertDetailID.Value);
-        string key = certDetailID == -1 ? ddlSection.SelectedItem.Value + "^1" : certDetailID.ToString();
+        string key = certDetailID != -1 ? certDetailID.ToString() : hdnCertDetailID.Value.Contains("^") ? hdnCertDetailID.Value : ddlSection.SelectedItem.Value + "^" + Guid.NewGuid().ToString("N");
         int selectedItemIndex = lstDetails.Items.IndexOf(lstDetails.Items.FindByValue(key));
 
         for (int i = 0; i < lstDetails.Items.Count; i++)
@@ -1029,8 +1031,8 @@ public partial class Deductee_NonEmployee : BasePage
         }
     }
 
-    static int totalRowCount = 0;
-    private static int finYear;
+    int totalRowCount { get { return ViewState["totalRowCount"] as int? ?? 0; } set { ViewState["totalRowCount"] = value; } }
+    private int finYear { get { return ViewState["finYear"] as int? ?? 0; } set { ViewState["finYear"] = value; } }
 
 
     private void GetMaxPanReference()
