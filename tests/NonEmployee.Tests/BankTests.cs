@@ -46,7 +46,6 @@ namespace Jalsano.TDS.Tests
             Page.Set("txtGSTIN", "33AAAPZ1234K1Z1").Set("txtAddress1", "Changed").Click("btnSave");
             Assert.Contains("GSTIN Updated for the selected record.", Page.Alerts);
             Assert.Equal("33AAAPZ1234K1Z1|", Host.Scalar("SELECT CONCAT_WS('|', GSTIN, IFNULL(Address1, '')) FROM deductee"));
-
         }
 
         [Fact]
