@@ -88,7 +88,7 @@ public partial class Deductee_NonEmployee : BasePage
                 trhr.Visible = true;
                 if (BasePage.Decrypt_Query_String_Master(Request.QueryString["ID"]) != null)
                 {
-                    if (BasePage.Decrypt_Query_String_Master(Request.QueryString["ID"].ToString()) == "1")
+                    if (BasePage.Decrypt_Query_String_Master(Request.QueryString["ID"]) == "1")
                     {
                         _isParent = true;
                         Master.PanelHeader = "Masters -> Deductee (Non Employee-Zone)";
@@ -221,7 +221,7 @@ public partial class Deductee_NonEmployee : BasePage
                 lblReferenceNo.Text = IsKB ? "Customer ID" : "Reference No.";
                 if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.AppSettings["RefNE"]))
                 {
-                    lblReferenceNo.Text = System.Configuration.ConfigurationManager.AppSettings["RefNE"].ToString();
+                    lblReferenceNo.Text = System.Configuration.ConfigurationManager.AppSettings["RefNE"];
                     lblRefNoSearch.Text = lblReferenceNo.Text;
                 }
 
@@ -379,7 +379,7 @@ public partial class Deductee_NonEmployee : BasePage
                         hdnVarifiedPan.Value = "-1";
                     }
                     txtNonEmployeeID.Text = nonEmployee.SerialNumber.ToString();
-                    cmbSalutation.SelectedValue = cmbSalutation.Items.FindByText(GetSalutation((object)nonEmployee.Salutation)).Value;
+                    cmbSalutation.SelectedValue = cmbSalutation.Items.FindByText(GetSalutation(nonEmployee.Salutation)).Value;
                     txtNonEmployeeName.Text = nonEmployee.DeducteeName;
                     hdnName.Value = nonEmployee.DeducteeName;
                     txtAddress1.Text = nonEmployee.Address1;
@@ -411,7 +411,7 @@ public partial class Deductee_NonEmployee : BasePage
                         txtBAN.Text = nonEmployee.BenificiaryAccNo;
                         txtIFSCCode.Text = nonEmployee.IFSCCode;
 
-                        drpStatus.SelectedValue = Convert.ToInt16(nonEmployee.Status == Jalsano.Framework.Utils.DeducteeStatus.UndefinedStatus ? -1 : (int)nonEmployee.Status).ToString();
+                        drpStatus.SelectedValue = (nonEmployee.Status == Jalsano.Framework.Utils.DeducteeStatus.UndefinedStatus ? -1 : (int)nonEmployee.Status).ToString();
 
                         txtBankName.Text = nonEmployee.BankName;
                         txtBranchName.Text = nonEmployee.BranchName;
@@ -694,9 +694,9 @@ public partial class Deductee_NonEmployee : BasePage
         }
 
         string value = "Section : " + ddlSection.SelectedItem.Text.Substring(0, ddlSection.SelectedItem.Text.IndexOf("-")) +
-                        "; Certificate Limit : " + txtCertLimit.Text.ToString() +
-                        "; TDS Rate : " + txtTDSRate.Text.ToString() + "%" +
-                        "; Certificate number : " + txtCertNo.Text.ToString() +
+                        "; Certificate Limit : " + txtCertLimit.Text +
+                        "; TDS Rate : " + txtTDSRate.Text + "%" +
+                        "; Certificate number : " + txtCertNo.Text +
                         "; Valid From : " + txtValidFrom.Text +
                         "; Valid To : " + txtValidTo.Text;
 
@@ -928,7 +928,7 @@ public partial class Deductee_NonEmployee : BasePage
 
         if (nonEmployeeList.Count > 0)
         {
-            totalRowCount = Convert.ToInt32(nonEmployeeList[0].RecordCount);
+            totalRowCount = nonEmployeeList[0].RecordCount;
         }
         else
         {
@@ -1444,7 +1444,7 @@ public partial class Deductee_NonEmployee : BasePage
         DeducteeFacade deducteeFacade = new DeducteeFacade();
         NonEmployee nonEmployee = new NonEmployee();
 
-        nonEmployee = deducteeFacade.GetNonEmployeeDetail(Common.ConvertToInt(deducteeID.ToString()));
+        nonEmployee = deducteeFacade.GetNonEmployeeDetail(deducteeID);
 
         if (nonEmployee != null)
         {
@@ -1453,7 +1453,7 @@ public partial class Deductee_NonEmployee : BasePage
             this.ViewState["refno"] = nonEmployee.ReferenceNumber;
             this.ViewState["name"] = nonEmployee.DeducteeName;
 
-            retVal = new DeducteeFacade().DeleteNonEmployeeDetail(Common.ConvertToInt(deducteeID), audit);
+            retVal = new DeducteeFacade().DeleteNonEmployeeDetail(deducteeID, audit);
             if (retVal == -1)
             {
                 ShowAlertMessage("Transaction Detail(s) found." +
@@ -1569,7 +1569,7 @@ public partial class Deductee_NonEmployee : BasePage
             return;
         }
 
-        selectedPageSize.Value = Convert.ToString(cmbGoTo.Text);
+        selectedPageSize.Value = cmbGoTo.Text;
         int pageSize = Convert.ToInt32(selectedPageSize.Value);
 
         int pageCount = (totalRowCount - totalRowCount % pageSize) / pageSize + (totalRowCount % pageSize > 0 ? 1 : 0);
