@@ -323,9 +323,7 @@ public partial class Deductee_NonEmployee : BasePage
             if (e.CommandName == "LoadData")
             {
                 DeducteeFacade deducteeFacade = new DeducteeFacade();
-                NonEmployee nonEmployee = new NonEmployee();
-
-                nonEmployee = deducteeFacade.GetNonEmployeeDetail(Common.ConvertToInt(e.CommandArgument.ToString()));
+                NonEmployee nonEmployee = deducteeFacade.GetNonEmployeeDetail(Common.ConvertToInt(e.CommandArgument.ToString()));
                 this.ViewState["serialno"] = nonEmployee?.SerialNumber;
                 this.ViewState["pan"] = nonEmployee?.PAN;
                 this.ViewState["refno"] = nonEmployee?.ReferenceNumber;
@@ -762,13 +760,10 @@ public partial class Deductee_NonEmployee : BasePage
         txtCertNo.Text = arr[3].Substring(arr[3].IndexOf(":") + 1).Trim();
         txtCertLimit.Text = arr[1].Substring(arr[1].IndexOf(":") + 1).Trim() == "0" ? "" : arr[1].Substring(arr[1].IndexOf(":") + 1).Trim();
 
-        string f = "";
-        string t = "";
-
-        f = arr[4].Substring(arr[4].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[4].Substring(arr[4].IndexOf(":") + 1).Trim();
+        string f = arr[4].Substring(arr[4].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[4].Substring(arr[4].IndexOf(":") + 1).Trim();
         f = f == "01/01/0001" ? "" : f;
 
-        t = arr[5].Substring(arr[5].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[5].Substring(arr[5].IndexOf(":") + 1).Trim();
+        string t = arr[5].Substring(arr[5].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[5].Substring(arr[5].IndexOf(":") + 1).Trim();
         t = t == "01/01/0001" ? "" : t;
 
         txtValidFrom.Text = f;
@@ -915,8 +910,7 @@ public partial class Deductee_NonEmployee : BasePage
     }
     private void LoadNonEmployees(int pageIndex, int pageSize)
     {
-        List<NonEmployee> nonEmployeeList = new List<NonEmployee>();
-        nonEmployeeList = new DeducteeFacade().GetNonEmployees(
+        List<NonEmployee> nonEmployeeList = new DeducteeFacade().GetNonEmployees(
                                                 pageIndex,
                                                 pageSize,
                                                 AdditionalField.Visible ? ((_isParent) ? SessionHelper.Current.ParentBranchID : SessionHelper.Current.SelectedBranchID) : SessionHelper.Current.SelectedBranchID,
@@ -1012,14 +1006,9 @@ public partial class Deductee_NonEmployee : BasePage
         cmbSalutation.DataBind();
     }
 
-    private string GetSalutation(object savedSalutation)
+    private string GetSalutation(Salutation savedSalutation)
     {
-        string salutation = string.Empty;
-        Salutation sal = (Salutation)savedSalutation;
-
-        salutation = EnumToHumanReadable.StringFor(sal);
-
-        return salutation;
+        return EnumToHumanReadable.StringFor(savedSalutation);
     }
 
     void IsDeductorAvailable()
@@ -1442,9 +1431,7 @@ public partial class Deductee_NonEmployee : BasePage
         #endregion AuditTrail
 
         DeducteeFacade deducteeFacade = new DeducteeFacade();
-        NonEmployee nonEmployee = new NonEmployee();
-
-        nonEmployee = deducteeFacade.GetNonEmployeeDetail(deducteeID);
+        NonEmployee nonEmployee = deducteeFacade.GetNonEmployeeDetail(deducteeID);
 
         if (nonEmployee != null)
         {
