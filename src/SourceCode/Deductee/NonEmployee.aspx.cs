@@ -112,7 +112,7 @@ public partial class Deductee_NonEmployee : BasePage
 
             if (AdditionalField.Visible)
             {
-                AdditionalField.Visible = new Jalsano.TDS.BusinessLayer.Facade.CompanyFacade().IsExcludeChallanBranch(SessionHelper.Current.SelectedBranchID) ? false : true;
+                AdditionalField.Visible = !new Jalsano.TDS.BusinessLayer.Facade.CompanyFacade().IsExcludeChallanBranch(SessionHelper.Current.SelectedBranchID);
             }
 
             if (!Jalsano.ApplicationHelper.Current.License.Features[SessionHelper.Current.FinancialYear].AccessControls[Jalsano.WebLicense.Access.TDS] && !Jalsano.ApplicationHelper.Current.License.Features[SessionHelper.Current.FinancialYear].AccessControls[Jalsano.WebLicense.Access.LowerDeduction])
@@ -154,7 +154,7 @@ public partial class Deductee_NonEmployee : BasePage
                 txtPANStatus.Visible = false;
             }
 
-            chkIsTransporter.Visible = SessionHelper.Current.FinYear != "2009" ? true : false;
+            chkIsTransporter.Visible = SessionHelper.Current.FinYear != "2009";
 
             if (!Jalsano.ApplicationHelper.Current.License.Features[SessionHelper.Current.FinancialYear].AccessControls[Access.UBI] && !AdditionalField.Visible)
             {
@@ -774,7 +774,7 @@ public partial class Deductee_NonEmployee : BasePage
         ddlSection.Enabled = true;
         if (!hdnCertDetailID.Value.Contains("^"))
         {
-            ddlSection.Enabled = new DeducteeFacade().IsCertInUse(Common.ConvertToInt(hdnCertDetailID.Value)) ? false : true;
+            ddlSection.Enabled = !new DeducteeFacade().IsCertInUse(Common.ConvertToInt(hdnCertDetailID.Value));
         }
         btnSave.Enabled = base.CheckAccessForControl("NonEmployee", "Save");
         hdnEditcert.Value = "1";
@@ -1178,14 +1178,14 @@ public partial class Deductee_NonEmployee : BasePage
                 }
                 else
                 {
-                    if (hdnPanReference.Value == string.Empty || hdnPanReference.Value == string.Empty)
+                    if (hdnPanReference.Value == string.Empty)
                     {
                         txtPanReference.Text = hdnMaxPanReference.Value;
                         objNonEmployee.PANReference = hdnMaxPanReference.Value;
                     }
                     else
                     {
-                        objNonEmployee.PANReference = hdnPanReference.Value != null ? hdnPanReference.Value : string.Empty;
+                        objNonEmployee.PANReference = hdnPanReference.Value ?? string.Empty;
                     }
                 }
             }
@@ -1355,7 +1355,7 @@ public partial class Deductee_NonEmployee : BasePage
             }
             if (BasePage.FindString("µNONEMPUPDµ"))
             {
-                if (this.ViewState["serialno"] != null || this.ViewState["serialno"] != null)
+                if (this.ViewState["serialno"] != null)
                 {
                     new DeductorFacade().SaveDataAudit("NONEMPUPD", SessionHelper.Current.AuthenticationService.AuthenticatedUser.UserID, "Non Employee Detail Changed, Serial No:" + this.ViewState["serialno"].ToString(), SessionHelper.Current.SelectedBranchID);
                 }
