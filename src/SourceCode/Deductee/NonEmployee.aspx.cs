@@ -359,8 +359,8 @@ public partial class Deductee_NonEmployee : BasePage
 
                         if (certDetails.Count > 0)
                         {
-                            int c = certDetails.Max(item => item.Length);
-                            lstDetails.Width = c + 820;
+                            int maxTextLength = certDetails.Max(item => item.Length);
+                            lstDetails.Width = maxTextLength + 820;
                         }
                     }
 
@@ -750,26 +750,26 @@ public partial class Deductee_NonEmployee : BasePage
 
     protected void lstDetails_SelectedIndexChanged(object sender, EventArgs e)
     {
-        List<TaxSections> categories = new TaxSectionFacade().GetTaxSections();
+        List<TaxSections> taxSections = new TaxSectionFacade().GetTaxSections();
 
-        string[] arr = lstDetails.SelectedItem.Text.Split(';');
+        string[] certFields = lstDetails.SelectedItem.Text.Split(';');
 
         hdnCertDetailID.Value = lstDetails.SelectedItem.Value;
 
-        ddlSection.SelectedIndex = ddlSection.Items.IndexOf(ddlSection.Items.FindByValue(categories.Where(item => item.SectionName == arr[0].Substring(arr[0].IndexOf(":") + 1).Trim()).Select(item => item.SectionId.ToString()).First()));
-        txtCertNo.Text = arr[3].Substring(arr[3].IndexOf(":") + 1).Trim();
-        txtCertLimit.Text = arr[1].Substring(arr[1].IndexOf(":") + 1).Trim() == "0" ? "" : arr[1].Substring(arr[1].IndexOf(":") + 1).Trim();
+        ddlSection.SelectedIndex = ddlSection.Items.IndexOf(ddlSection.Items.FindByValue(taxSections.Where(item => item.SectionName == certFields[0].Substring(certFields[0].IndexOf(":") + 1).Trim()).Select(item => item.SectionId.ToString()).First()));
+        txtCertNo.Text = certFields[3].Substring(certFields[3].IndexOf(":") + 1).Trim();
+        txtCertLimit.Text = certFields[1].Substring(certFields[1].IndexOf(":") + 1).Trim() == "0" ? "" : certFields[1].Substring(certFields[1].IndexOf(":") + 1).Trim();
 
-        string f = arr[4].Substring(arr[4].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[4].Substring(arr[4].IndexOf(":") + 1).Trim();
-        f = f == "01/01/0001" ? "" : f;
+        string validFrom = certFields[4].Substring(certFields[4].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : certFields[4].Substring(certFields[4].IndexOf(":") + 1).Trim();
+        validFrom = validFrom == "01/01/0001" ? "" : validFrom;
 
-        string t = arr[5].Substring(arr[5].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : arr[5].Substring(arr[5].IndexOf(":") + 1).Trim();
-        t = t == "01/01/0001" ? "" : t;
+        string validTo = certFields[5].Substring(certFields[5].IndexOf(":") + 1).Trim() == "01-01-0001" ? "" : certFields[5].Substring(certFields[5].IndexOf(":") + 1).Trim();
+        validTo = validTo == "01/01/0001" ? "" : validTo;
 
-        txtValidFrom.Text = f;
-        txtValidTo.Text = t;
-        string s = arr[2].Substring(arr[2].IndexOf(":") + 1).Trim();
-        txtTDSRate.Text = s.Contains('%') ? s.Remove(s.IndexOf('%')) : s;
+        txtValidFrom.Text = validFrom;
+        txtValidTo.Text = validTo;
+        string tdsRate = certFields[2].Substring(certFields[2].IndexOf(":") + 1).Trim();
+        txtTDSRate.Text = tdsRate.Contains('%') ? tdsRate.Remove(tdsRate.IndexOf('%')) : tdsRate;
 
         ddlSection.Enabled = true;
         if (!hdnCertDetailID.Value.Contains("^"))
@@ -795,15 +795,15 @@ public partial class Deductee_NonEmployee : BasePage
 
     private void LoadSections()
     {
-        List<TaxSections> lst = new TaxSectionFacade().GetTaxSections();
+        List<TaxSections> taxSections = new TaxSectionFacade().GetTaxSections();
 
-        var ccList = lst.Where(section => (section.FormType == Jalsano.Framework.FormType.Form27 || section.FormType == Jalsano.Framework.FormType.Form26) && section.SectionId != 23 && section.SectionId != 24).Select(section => new
+        var sections = taxSections.Where(section => (section.FormType == Jalsano.Framework.FormType.Form27 || section.FormType == Jalsano.Framework.FormType.Form26) && section.SectionId != 23 && section.SectionId != 24).Select(section => new
         {
             SectionID = section.SectionId,
             SectionName = section.SectionName + " - " + section.Description
         }).ToList();
 
-        ddlSection.DataSource = ccList;
+        ddlSection.DataSource = sections;
         ddlSection.DataTextField = "SectionName";
         ddlSection.DataValueField = "SectionID";
         ddlSection.DataBind();
@@ -820,17 +820,17 @@ public partial class Deductee_NonEmployee : BasePage
 
     private string RemoveSpecialCharater(string name)
     {
-        string str1;
-        string str = txtSearchName.Text.Trim();
+        string escapedName;
+        string searchName = txtSearchName.Text.Trim();
         if (name.Trim().IndexOf("'") > -1)
         {
-            str1 = name.Trim().Replace("'", "''");
+            escapedName = name.Trim().Replace("'", "''");
         }
         else
         {
-            str1 = str;
+            escapedName = searchName;
         }
-        return str1;
+        return escapedName;
     }
 
     private void EnableDisableSave()
@@ -1238,22 +1238,22 @@ public partial class Deductee_NonEmployee : BasePage
             }
             else if (lstDetails.Items.Count > 0)
             {
-                List<TaxSections> categories = new TaxSectionFacade().GetTaxSections();
+                List<TaxSections> taxSections = new TaxSectionFacade().GetTaxSections();
 
                 List<CertDetails> certDetails = new List<CertDetails>();
                 for (int i = 0; i < lstDetails.Items.Count; i++)
                 {
-                    string[] arr = lstDetails.Items[i].Text.Split(';');
+                    string[] certFields = lstDetails.Items[i].Text.Split(';');
 
                     string certDtlID = lstDetails.Items[i].Value;
-                    int sectionId = categories.Where(item => item.SectionName == arr[0].Substring(arr[0].IndexOf(":") + 1).Trim()).Select(item => item.SectionId).First();
-                    double certLimit = Common.ConvertToDouble(arr[1].Substring(arr[1].IndexOf(":") + 1).Trim());
-                    string d = arr[2].Substring(arr[2].IndexOf(":") + 1).Trim();
-                    d = d.Contains('%') ? d.Remove(d.IndexOf('%')) : d;
-                    double tdsRate = Common.ConvertToDouble(d);
-                    string certNo = arr[3].Substring(arr[3].IndexOf(":") + 1).Trim();
-                    DateTime fromDate = Common.ConvertToDateTime(arr[4].Substring(arr[4].IndexOf(":") + 1).Trim());
-                    DateTime toDate = Common.ConvertToDateTime(arr[5].Substring(arr[5].IndexOf(":") + 1).Trim());
+                    int sectionId = taxSections.Where(item => item.SectionName == certFields[0].Substring(certFields[0].IndexOf(":") + 1).Trim()).Select(item => item.SectionId).First();
+                    double certLimit = Common.ConvertToDouble(certFields[1].Substring(certFields[1].IndexOf(":") + 1).Trim());
+                    string tdsRateText = certFields[2].Substring(certFields[2].IndexOf(":") + 1).Trim();
+                    tdsRateText = tdsRateText.Contains('%') ? tdsRateText.Remove(tdsRateText.IndexOf('%')) : tdsRateText;
+                    double tdsRate = Common.ConvertToDouble(tdsRateText);
+                    string certNo = certFields[3].Substring(certFields[3].IndexOf(":") + 1).Trim();
+                    DateTime fromDate = Common.ConvertToDateTime(certFields[4].Substring(certFields[4].IndexOf(":") + 1).Trim());
+                    DateTime toDate = Common.ConvertToDateTime(certFields[5].Substring(certFields[5].IndexOf(":") + 1).Trim());
 
                     certDetails.Add(new CertDetails()
                     {
