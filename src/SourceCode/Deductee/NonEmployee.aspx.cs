@@ -995,7 +995,7 @@ public partial class Deductee_NonEmployee : BasePage
         drpStatus.DataValueField = "Value";
         drpStatus.DataBind();
         drpStatus.Items.Insert(0, new ListItem("Select", "-1"));
-        drpStatus.Items.Remove(new ListItem("Co-Operative Society", "3"));
+        drpStatus.Items.Remove(new ListItem("Co-Operative Society", ((int)DeducteeStatus.CoOperativeSociety).ToString()));
 
     }
     private void LoadSalutation()
